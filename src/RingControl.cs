@@ -104,6 +104,7 @@ public class RingControl : MonoBehaviour {
             {
                 speed += 1;
                 currentWayPoint = 0;
+                targetWayPoint = wayPointList[currentWayPoint];
                 GameObject[] pearls = GameObject.FindGameObjectsWithTag("pearl");
                 foreach(GameObject p in pearls)
                 {
@@ -202,8 +203,7 @@ public class RingControl : MonoBehaviour {
         {
             score += 10;
             currentWayPoint++;
-            // At the end of a lap targetWayPoint keeps the last point; Update resets the index to
-            // 0 but not the target.
+            // At the end of a lap Update resets the index and the target to the first point.
             if (currentWayPoint < wayPointList.Length)
                 targetWayPoint = wayPointList[currentWayPoint];
         }
