@@ -131,7 +131,7 @@ public class RingControl : MonoBehaviour {
                     float sin = cross.magnitude;
                     // Signed angle in degrees from +x to the stick direction; the sign from the z
                     // of the cross product picks clockwise or anticlockwise.
-                    angle = Mathf.Sign(Vector3.Dot(Vector3.forward, cross)) * 57.29578f * Mathf.Atan2(sin, cos);
+                    angle = Mathf.Sign(Vector3.Dot(Vector3.forward, cross)) * Mathf.Rad2Deg * Mathf.Atan2(sin, cos);
                 }
                 // Rotating about Vector3.back flips the sign from the line above, so the ring
                 // follows the stick direction.
