@@ -52,7 +52,7 @@ namespace UnityEngine
 
     public static class Mathf
     {
-        public const float Rad2Deg = 180 / MathF.PI;
+        public const float Rad2Deg = 57.29578f;
         public static float Sign(float f) => f >= 0 ? 1 : -1;
         public static float Atan2(float y, float x) => MathF.Atan2(y, x);
     }
